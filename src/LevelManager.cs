@@ -219,13 +219,13 @@ public class LevelManager : MonoBehaviour
             time = 0;
         }
 
-        if(second >= 59)
+        if(second >= 60)
         {
             second = 0;
             min += 1;
         }
 
-        if (min >= 59)
+        if (min >= 60)
         {
             min = 0;
             hour++;
@@ -531,8 +531,9 @@ public class LevelManager : MonoBehaviour
                     GameManager.Instance.SaveData("PXLv" + level, oriPosition.x.ToString());
                     GameManager.Instance.SaveData("PYLv" + level, oriPosition.y.ToString());
 
-                    // Only finishing the highest unlocked level flags a new unlock.
-                    if (GameManager.Instance.level == GameManager.Instance.levelUnlock)
+                    // Only finishing the highest unlocked level flags a new unlock, while a level is
+                    // left to unlock.
+                    if (GameManager.Instance.level == GameManager.Instance.levelUnlock && GameManager.Instance.levelUnlock < 12)
                     {
                         GameManager.Instance.isUnlocking = true;
                     }

@@ -327,7 +327,6 @@ public class SelectLvManager : MonoBehaviour
     void UnlockingNext()
     {
         alpha += 2 * Time.deltaTime;
-        // If levelUnlock is already 12, this index is outside a 12-entry levelPics.
         unlockChange.GetComponent<Image>().sprite = levelPics[GameManager.Instance.levelUnlock];
         unlockChange.GetComponent<Image>().color = new Color(1, 1, 1, alpha);
         if (alpha >= 1)

@@ -142,6 +142,7 @@ public class ShowPoems : MonoBehaviour
                     }
                     else
                     {
+                        i = 0;
                         showLine = false;
                         SceneManager.LoadScene("LevelSelection");
                     }
