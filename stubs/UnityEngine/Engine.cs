@@ -86,13 +86,15 @@ namespace UnityEngine
         /// </summary>
         public static void Collide(GameObject a, GameObject b)
         {
-            foreach (Component script in a.components.ToArray())
+            Collide(a, new Collision2D { gameObject = b });
+            Collide(b, new Collision2D { gameObject = a });
+        }
+
+        static void Collide(GameObject target, Collision2D collision)
+        {
+            foreach (Component script in target.components.ToArray())
             {
-                Send(script, "OnCollisionEnter2D", new Collision2D { gameObject = b });
-            }
-            foreach (Component script in b.components.ToArray())
-            {
-                Send(script, "OnCollisionEnter2D", new Collision2D { gameObject = a });
+                Send(script, "OnCollisionEnter2D", collision);
             }
         }
 
@@ -134,8 +136,12 @@ namespace UnityEngine
         /// </summary>
         internal static void Send(Component target, string method, params object[] args)
         {
+            if (!(target is MonoBehaviour) || target.IsDestroyed())
+            {
+                return;
+            }
             MethodInfo callback = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (!(target is MonoBehaviour) || callback == null || (target as Behaviour).IsDestroyed())
+            if (callback == null)
             {
                 return;
             }
