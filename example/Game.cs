@@ -254,8 +254,6 @@ public static class Game
 
     static void LevelSelection()
     {
-        // The record runs before the swipe of the same frame, so it never reads a level that
-        // GameManager has not yet bounded to 1..12.
         Label("Record", "", 1).gameObject.AddComponent<ShowRecord>();
         SelectLvManager select = Add<SelectLvManager>("SelectLvManager");
         select.levelPics = Sprites("pic");

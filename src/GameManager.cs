@@ -117,7 +117,7 @@ public class GameManager : MonoBehaviour
     {
         string back = "";
         SaveDataClass savedData = JsonConvert.DeserializeObject<SaveDataClass>
-        (File.ReadAllText(Application.persistentDataPath + "saveData.json"));//使用反序列化读取Json文件中的内容，强制转换为SaveDataClass
+        (File.ReadAllText(Application.persistentDataPath + "/saveData.json"));//使用反序列化读取Json文件中的内容，强制转换为SaveDataClass
         // A missing tag gives an empty string, which callers treat as never saved.
         if (savedData.savedData.ContainsKey(tag))
         {
@@ -135,7 +135,7 @@ public class GameManager : MonoBehaviour
     {
         // Reads the whole file, replaces or adds one key, then rewrites the file, so every call
         // does a full read and write.
-        string filePath = Application.persistentDataPath + "saveData.json";
+        string filePath = Application.persistentDataPath + "/saveData.json";
         SaveDataClass savedData = JsonConvert.DeserializeObject<SaveDataClass>
         (File.ReadAllText(filePath));//使用反序列化读取Json文件中的内容，强制转换为SaveDataClass
         savedData.savedData[tag] = content;
@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void IniData()
     {
-        string filePath = Application.persistentDataPath + "saveData.json";
+        string filePath = Application.persistentDataPath + "/saveData.json";
         // An existing save is never overwritten; a new file holds an empty dictionary.
         if (!File.Exists(filePath))
         {

@@ -477,6 +477,7 @@ public class LevelManager : MonoBehaviour
                     alpha = 0;
                     path.enabled = false;
                     ADPathExisted = false;
+                    ADCDCount = false;
                 }
 
             }
@@ -510,8 +511,11 @@ public class LevelManager : MonoBehaviour
                 record = float.Parse(loadTemp);
             }
             
-            if (record == 0 || record < time)
+            // The record is the run's whole time in physics steps, so a lower count is faster.
+            float total = ((hour * 60 + min) * 60 + second) / Time.deltaTime + time;
+            if (record == 0 || total < record)
             {
+                GameManager.Instance.SaveData("Records" + level, total.ToString());
                 GameManager.Instance.SaveData("RecordsText" + level, currentTime);
                 bestT.text = currentTime;
                 GameManager.Instance.records[level - 1] = currentTime;

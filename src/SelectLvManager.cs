@@ -66,7 +66,7 @@ public class SelectLvManager : MonoBehaviour
     {
         int level = GameManager.Instance.level;
         // levelName and levelPics are indexed from level - 1, so level must stay within 1..12;
-        // nothing here clamps it, and a swipe past either end would throw on this line.
+        // LevelSwitch keeps it there.
         levelNameLabel.GetComponent<Text>().text = levelName[level - 1];
         // Five slots show a window centred on slot 2, the current level: slot 0 is level - 2 and
         // slot 4 is level + 2. For level 5, the slots show levelPics[2..6], that is, levels 3 to
@@ -165,7 +165,7 @@ public class SelectLvManager : MonoBehaviour
             {
                 mousePX = Input.mousePosition.x;
             }
-            if (Input.GetMouseButtonUp(0) && mousePX2 == mousePXDefault)
+            if (Input.GetMouseButtonUp(0) && mousePX2 == mousePXDefault && mousePX != mousePXDefault)
             {
                 mousePX2 = Input.mousePosition.x;
             }
@@ -200,6 +200,7 @@ public class SelectLvManager : MonoBehaviour
                 GameManager.Instance.level -= 1;
             }
         }
+        GameManager.Instance.level = Mathf.Clamp(GameManager.Instance.level, 1, 12);
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class GameTests : IDisposable
     public GameTests()
     {
         Directory.CreateDirectory(dir);
-        Application.persistentDataPath = dir + "/";
+        Application.persistentDataPath = dir;
         Application.dataPath = dir;
         Console.SetOut(log);
     }
@@ -215,6 +215,11 @@ public class GameTests : IDisposable
         RunUntil(() => SceneManager.loadedScene == "LevelSelection");
         Assert.Equal("LevelSelection", SceneManager.loadedScene);
         Assert.DoesNotContain("Exception", log.ToString());
+
+        // A slower run keeps the best time.
+        Run("press Start", "run 5", "key", "run 100");
+        FinishLevel();
+        Assert.Equal(time, Saved("RecordsText1"));
     }
 
     [Fact]
@@ -226,6 +231,8 @@ public class GameTests : IDisposable
         Assert.Equal("pic1", Get<Image>("Slot2").sprite.name);
         Assert.False(Get<Image>("Slot1").enabled);
         Assert.Equal(0.3f, Get<Text>("LastLevel").color.a);
+        Run("down 400 500", "up 800 500");
+        Assert.Equal(1, GameManager.Instance.level);
         Run("down 800 500", "up 400 500", "run 1");
         Assert.Equal(2, GameManager.Instance.level);
         Assert.Equal("第2关", Get<Text>("LevelName").text);

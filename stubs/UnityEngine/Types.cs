@@ -75,6 +75,11 @@ namespace UnityEngine
         {
             return Math.Abs(f);
         }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            return Math.Clamp(value, min, max);
+        }
     }
 
     public static class Random
@@ -99,7 +104,7 @@ namespace UnityEngine
     public static class Application
     {
         // Folders that the host sets; the working directory by default.
-        public static string persistentDataPath = "";
+        public static string persistentDataPath = ".";
         public static string dataPath = ".";
     }
 
