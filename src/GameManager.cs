@@ -66,7 +66,7 @@ public class GameManager : MonoBehaviour
     /// Keeps level and levelUnlock within 1..12; LevelManager indexes levels and maps with level
     /// minus one.
     /// </summary>
-    void ClampLevel()
+    public void ClampLevel()
     {
         if(level < 1)
         {

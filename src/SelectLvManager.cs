@@ -200,7 +200,7 @@ public class SelectLvManager : MonoBehaviour
                 GameManager.Instance.level -= 1;
             }
         }
-        GameManager.Instance.level = Mathf.Clamp(GameManager.Instance.level, 1, 12);
+        GameManager.Instance.ClampLevel();
     }
 
     /// <summary>

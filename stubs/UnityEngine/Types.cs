@@ -75,11 +75,6 @@ namespace UnityEngine
         {
             return Math.Abs(f);
         }
-
-        public static int Clamp(int value, int min, int max)
-        {
-            return Math.Clamp(value, min, max);
-        }
     }
 
     public static class Random
