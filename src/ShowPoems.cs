@@ -6,10 +6,10 @@ public class ShowPoems : MonoBehaviour
 {
     public string[] poems;
     public string[] poemLoaded;
-    int i, j, k;
+    int shownEntry, openingLine, poemLine;
     public bool showLine;
 
-    int a, b;
+    int firstLine, lastLine;
     float alpha;
     string fade;
     bool timeIsLoaded;
@@ -21,7 +21,7 @@ public class ShowPoems : MonoBehaviour
     void Start()
     {
         LoadPoemsAll();
-        i = 0;
+        shownEntry = 0;
         alpha = 0;
         if (GameManager.Instance.isFirstTime == "True")
         {
@@ -32,9 +32,10 @@ public class ShowPoems : MonoBehaviour
             showLine = false;
         }
         fade = "FadeIn";
-        // A value of -1 for j and k means that LoadCurrentPoem has not yet set up the poem buffer.
-        j = -1;
-        k = -1;
+        // A value of -1 for openingLine and poemLine means that LoadCurrentPoem has not yet set up
+        // the poem buffer.
+        openingLine = -1;
+        poemLine = -1;
     }
 
     void LoadPoemsAll()
@@ -122,18 +123,18 @@ public class ShowPoems : MonoBehaviour
             else if (alpha <= 0)
             {
                 alpha = 0;
-                i += 1;
+                shownEntry += 1;
                 // Once the last entry has faded out, the first run saves FirstTime = False and
                 // clears the cover. Later runs return to level selection instead.
-                if (poemLoaded.Length != 0 && i >= poemLoaded.Length)
+                if (poemLoaded.Length != 0 && shownEntry >= poemLoaded.Length)
                 {
                     if (GameManager.Instance.isFirstTime == "True")
                     {
-                        i = 0;
+                        shownEntry = 0;
                         alpha = 0;
                         showLine = false;
                         fade = "FadeIn";
-                        j = 0;
+                        openingLine = 0;
                         GameManager.Instance.isFirstTime = "False";
                         GameManager.Instance.SaveData("FirstTime", "False");
 
@@ -142,7 +143,7 @@ public class ShowPoems : MonoBehaviour
                     }
                     else
                     {
-                        i = 0;
+                        shownEntry = 0;
                         showLine = false;
                         SceneManager.LoadScene("LevelSelection");
                     }
@@ -153,7 +154,7 @@ public class ShowPoems : MonoBehaviour
                 }
 
             }
-            gameObject.GetComponent<Text>().text = poemLoaded[i];
+            gameObject.GetComponent<Text>().text = poemLoaded[shownEntry];
 
             gameObject.GetComponent<Text>().color = new Color(1, 1, 1, alpha);
         }
@@ -161,55 +162,55 @@ public class ShowPoems : MonoBehaviour
 
     void LoadCurrentPoem()
     {
-        // a and b are inclusive indices into poems. For case 4, lines 14 to 17 are used. Level 1
-        // uses a different range on the first run.
+        // firstLine and lastLine are inclusive indices into poems. For case 4, lines 14 to 17 are
+        // used. Level 1 uses a different range on the first run.
         switch (LevelManager.Instance.level)
         {
             case 1:
                 if (GameManager.Instance.isFirstTime == "True")
                 {
-                    a = 0; b = 2;
+                    firstLine = 0; lastLine = 2;
                 }
                 else
                 {
-                    a = 3; b = 7;
+                    firstLine = 3; lastLine = 7;
                 }
                 break;
             case 2:
-                a = 8; b = 10;
+                firstLine = 8; lastLine = 10;
                 break;
             case 3:
-                a = 11; b = 13;
+                firstLine = 11; lastLine = 13;
                 break;
             case 4:
-                a = 14; b = 17;
+                firstLine = 14; lastLine = 17;
                 break;
             case 5:
-                a = 18; b = 22;
+                firstLine = 18; lastLine = 22;
                 break;
             case 6:
-                a = 23; b = 25;
+                firstLine = 23; lastLine = 25;
                 break;
             case 7:
-                a = 26; b = 28;
+                firstLine = 26; lastLine = 28;
                 break;
             case 8:
-                a = 29; b = 31;
+                firstLine = 29; lastLine = 31;
                 break;
             case 9:
-                a = 32; b = 34;
+                firstLine = 32; lastLine = 34;
                 break;
             case 10:
-                a = 35; b = 38;
+                firstLine = 35; lastLine = 38;
                 break;
             case 11:
-                a = 39; b = 42;
+                firstLine = 39; lastLine = 42;
                 break;
             case 12:
-                a = 43; b = 46;
+                firstLine = 43; lastLine = 46;
                 break;
             case 13:
-                a = 47; b = 49;
+                firstLine = 47; lastLine = 49;
                 break;
         }
 
@@ -217,31 +218,31 @@ public class ShowPoems : MonoBehaviour
         // it is already fading in. Each line ends with a newline.
         if (GameManager.Instance.isFirstTime == "True" && GameManager.Instance.level == 1)
         {
-            if (j == -1)
+            if (openingLine == -1)
             {
                 poemLoaded = new string[1];
-                j = 0;
+                openingLine = 0;
 
             }
-            else if (j <= b - a)
+            else if (openingLine <= lastLine - firstLine)
             {
-                poemLoaded[0] = poemLoaded[0] + poems[a + j] + "\n";
-                j += 1;
+                poemLoaded[0] = poemLoaded[0] + poems[firstLine + openingLine] + "\n";
+                openingLine += 1;
             }
         }
         else if (GameManager.Instance.isFirstTime == "False")
         {
-            if (k == -1)
+            if (poemLine == -1)
             {
-                k = 0;
+                poemLine = 0;
 
             }
-            else if (k <= b - a)
+            else if (poemLine <= lastLine - firstLine)
             {
 
-                poemLoaded[1] = poemLoaded[1] + poems[a + k] + "\n";
-                Debug.Log(poems[a + k]);
-                k += 1;
+                poemLoaded[1] = poemLoaded[1] + poems[firstLine + poemLine] + "\n";
+                Debug.Log(poems[firstLine + poemLine]);
+                poemLine += 1;
             }
         }
     }
