@@ -11,7 +11,7 @@ public class SelectLvManager : MonoBehaviour
     public string[] levelName;
     public GameObject levelNameLabel;
     public float touchDistance;
-    float mousePXDefault = -100;
+    float mouseXDefault = -100;
 
 
     public GameObject startBt;
@@ -26,7 +26,7 @@ public class SelectLvManager : MonoBehaviour
 
     public GameObject lastLevel;
     public GameObject nextLevel;
-    float mousePX = 0, mousePX2 = 0;
+    float mouseDownX = 0, mouseUpX = 0;
 
     void Awake()
     {
@@ -43,8 +43,8 @@ public class SelectLvManager : MonoBehaviour
     void Start()
     {
         isUnlocking = GameManager.Instance.isUnlocking;
-        mousePX = mousePXDefault;
-        mousePX2 = mousePXDefault;
+        mouseDownX = mouseXDefault;
+        mouseUpX = mouseXDefault;
     }
 
     void Update()
@@ -159,33 +159,33 @@ public class SelectLvManager : MonoBehaviour
         // buttons instead.
         if (Input.mousePosition.y >= 300)
         {
-            // mousePXDefault (-100) means "not yet recorded". A press or release landing exactly
+            // mouseXDefault (-100) means "not yet recorded". A press or release landing exactly
             // on x = -100 would look unrecorded.
-            if (Input.GetMouseButtonDown(0) && mousePX == mousePXDefault)
+            if (Input.GetMouseButtonDown(0) && mouseDownX == mouseXDefault)
             {
-                mousePX = Input.mousePosition.x;
+                mouseDownX = Input.mousePosition.x;
             }
-            if (Input.GetMouseButtonUp(0) && mousePX2 == mousePXDefault && mousePX != mousePXDefault)
+            if (Input.GetMouseButtonUp(0) && mouseUpX == mouseXDefault && mouseDownX != mouseXDefault)
             {
-                mousePX2 = Input.mousePosition.x;
+                mouseUpX = Input.mousePosition.x;
             }
 
             // A swipe is judged only once both the press and the release x are recorded. Both are
             // then reset, so each gesture changes the level at most once.
-            if (mousePX != mousePXDefault && mousePX2 != mousePXDefault)
+            if (mouseDownX != mouseXDefault && mouseUpX != mouseXDefault)
             {
                 // Dragging right by at least touchDistance goes back one level, and dragging left
                 // goes forward. Shorter drags change nothing.
-                if (mousePX - mousePX2 <= -touchDistance)
+                if (mouseDownX - mouseUpX <= -touchDistance)
                 {
                     GameManager.Instance.level -= 1;
                 }
-                else if (mousePX - mousePX2 >= touchDistance)
+                else if (mouseDownX - mouseUpX >= touchDistance)
                 {
                     GameManager.Instance.level += 1;
                 }
-                mousePX = mousePXDefault;
-                mousePX2 = mousePXDefault;
+                mouseDownX = mouseXDefault;
+                mouseUpX = mouseXDefault;
             }
         }
         else
