@@ -236,9 +236,6 @@ public class LevelManager : MonoBehaviour
         string secondText = "00";
         string timeText = "00";
 
-        // The last field shows the step count within the current second, not hundredths.
-        float temp = time;
-
         if (second < 10)
         {
             secondText = "0" + second.ToString();
@@ -266,13 +263,14 @@ public class LevelManager : MonoBehaviour
             hourText = hour.ToString();
         }
 
-        if (temp < 10)
+        // The last field shows the step count within the current second, not hundredths.
+        if (time < 10)
         {
-            timeText = "0" + temp.ToString();
+            timeText = "0" + time.ToString();
         }
         else
         {
-            timeText = temp.ToString();
+            timeText = time.ToString();
         }
 
         // The format is hh:mm:ss:steps, matching the ??:??:??:?? placeholder in GameManager.
@@ -421,11 +419,10 @@ public class LevelManager : MonoBehaviour
 
     public void MapShow()
     {
-        // maps is indexed from 0, while levels are numbered from 1.
-        int levelShow = GameManager.Instance.level - 1;
         isPaused = true;
         showMap.GetComponent<Image>().enabled = true;
-        showMap.GetComponent<Image>().sprite = maps[levelShow];
+        // maps is indexed from 0, while levels are numbered from 1.
+        showMap.GetComponent<Image>().sprite = maps[GameManager.Instance.level - 1];
         if (!isPath)
         {
             cancelButton.SetActive(true);
@@ -445,9 +442,8 @@ public class LevelManager : MonoBehaviour
 
     public void ShowPath()
     {
-        int levelShow = GameManager.Instance.level;
         // The level clone is found as "levelN(Clone)", and it must have a child named Key.
-        levelPrefab = GameObject.Find("level" + levelShow + "(Clone)");
+        levelPrefab = GameObject.Find("level" + GameManager.Instance.level + "(Clone)");
         path = levelPrefab.transform.Find("Key").GetComponent<SpriteRenderer>();
         if (!path.enabled)
         {
@@ -459,8 +455,7 @@ public class LevelManager : MonoBehaviour
 
     void FadePath()
     {
-        int levelShow = GameManager.Instance.level;
-        levelPrefab = GameObject.Find("level" + levelShow + "(Clone)");
+        levelPrefab = GameObject.Find("level" + GameManager.Instance.level + "(Clone)");
         if(levelPrefab != null)
         {
             path = levelPrefab.transform.Find("Key").GetComponent<SpriteRenderer>();
