@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 public class EnterTrigger : MonoBehaviour
 {
-    private bool isEnding;
     // Start is called before the first frame update
     void Start()
     {
@@ -24,7 +23,7 @@ public class EnterTrigger : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        if(!isEnding)
+        if(!LevelManager.Instance.isEnding)
         {
             if (collision.gameObject.name == "主体方块")
             {
