@@ -115,15 +115,15 @@ public class GameManager : MonoBehaviour
     /// <returns></returns> 返回一个在tag相对应的value,当然没读到数据的话会返回""（空字符串）
     public string LoadData(string tag)
     {
-        string back = "";
+        string value = "";
         SaveDataClass savedData = JsonConvert.DeserializeObject<SaveDataClass>
         (File.ReadAllText(Application.persistentDataPath + "/saveData.json"));//使用反序列化读取Json文件中的内容，强制转换为SaveDataClass
         // A missing tag gives an empty string, which callers treat as never saved.
         if (savedData.savedData.ContainsKey(tag))
         {
-            back = savedData.savedData[tag];
+            value = savedData.savedData[tag];
         }
-        return back;
+        return value;
     }
 
     /// <summary>

@@ -494,16 +494,16 @@ public class LevelManager : MonoBehaviour
             endPoint = levelPrefab.transform.Find("终点").GetComponent<Animator>();
             endPoint.enabled = true;
 
-            string loadTemp = GameManager.Instance.LoadData("Records" + level);
+            string savedRecord = GameManager.Instance.LoadData("Records" + level);
 
-            if (loadTemp == "")
+            if (savedRecord == "")
             {
                 record = 0;
             }
 
             else
             {
-                record = float.Parse(loadTemp);
+                record = float.Parse(savedRecord);
             }
             
             // The record is the run's whole time in physics steps, so a lower count is faster.
